@@ -92,15 +92,15 @@ namespace KBiDotcaBD
 		
 		public object AS_DataRequest(string ProviderName, object Data)
 		{
-			object[] args;
-			if (!(Data is DBNull)) args = (object[])Data;
-			else
-			{
-				args = new object[1];
-				args[0] = "";
-			}
+			object[] args = null;
 			try
 			{
+				if (!(Data is DBNull)) args = (object[])Data;
+				else
+				{
+					args = new object[1];
+					args[0] = "";
+				}
 				return (com.AS_DataRequest(ProviderName, args));
 			}
 			catch (System.ServiceModel.FaultException e)
@@ -241,13 +241,13 @@ namespace KBiDotcaBD
 			{
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
 			}
 			catch (System.TimeoutException e)
 			{
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
 			}
 			catch (Exception e)
 			{
@@ -258,14 +258,14 @@ namespace KBiDotcaBD
         public int Generic(object pDataIN, out object pDataOUT)
         {
             object[] args;
-            if (pDataIN is DBNull)
-            {
-                args = new object[1];
-                args[0] = "";
-            }
-            else args = (object[])pDataIN;
             try
             {
+                if (pDataIN is DBNull)
+                {
+                    args = new object[1];
+                    args[0] = "";
+                }
+                else args = (object[])pDataIN;
                 object[] pDataOut;
                 int retorno = com.Generic(args, out pDataOut);
                 pDataOUT = pDataOut;
@@ -475,6 +475,7 @@ namespace KBiDotcaBD
             g_valueA = valueA;
             g_valueB = valueB;
             ServiceWrapper<KBiDotcaBD.ServiceReference.IKBiDotcaWCF> service = new ServiceWrapper<KBiDotcaBD.ServiceReference.IKBiDotcaWCF>(valueA, valueB);
+            if (!(com == null)) ((IClientChannel)com).Abort();
             com = service.Channel;
         }
         
