@@ -227,9 +227,8 @@ namespace KBiDotcaBD
 	        try
 			{
 	            g_data_in = p_data_in;
-				object[] pDataIN = (object[])p_data_in;
 				object[] pDataOUT;
-				int retorno = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+				int retorno = com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
 				p_data_out = pDataOUT;
 				return (retorno);
 			}
@@ -342,9 +341,8 @@ namespace KBiDotcaBD
         {
             try
             {
-                object[] pArrProgramaSa = (object[])pArrPrograma;
                 object[] pDataOut;
-                com.BuscarPathProgramaArreglo(pArrProgramaSa, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
                 pDataOUT = pDataOut;
             }
             catch (System.ServiceModel.FaultException e)
@@ -370,9 +368,7 @@ namespace KBiDotcaBD
         {
             try
             {
-                object[] pDataIn = (object[])pDataIN;
-                int retorno = com.GenerarRMT(pDataIn);
-                return(retorno);
+                return (com.GenerarRMT((object[])pDataIN));
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -396,8 +392,7 @@ namespace KBiDotcaBD
         {
             try
             {
-                object[] args = (object[])pDataIN;
-                com.AsignaEmpresa(args);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -421,9 +416,8 @@ namespace KBiDotcaBD
         {
             try
             {
-                object[] pDataIn = (object[])pDataIN ;
                 object[] pDataOut;
-                int retorno = com.EjecutarSQL(pDataIn, out pDataOut, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
                 return (retorno);
             }
@@ -434,18 +428,16 @@ namespace KBiDotcaBD
             catch (CommunicationException e)
             {
                 InicializaServer();
-                object[] pDataIn = (object[])pDataIN;
                 object[] pDataOut;
-                int retorno = com.EjecutarSQL(pDataIn, out pDataOut, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
                 return (retorno);
             }
             catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object[] pDataIn = (object[])pDataIN;
                 object[] pDataOut;
-                int retorno = com.EjecutarSQL(pDataIn, out pDataOut, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
                 return (retorno);
             }
